@@ -125,7 +125,7 @@ internal class ThingyTable
                 if (str[i].ToString() == "\0") res.Add(0x00);
                 else if (str[i].ToString() == "\n") res.Add(0x0A);
                 else if (str[i].ToString() == "\r") res.Add(0x0D);
-                else if (str[i].ToString() == "<" && i != 0 && i + 5 <= str.Length)
+                else if (str[i].ToString() == "<" && i + 5 <= str.Length)
                 {
                     // Tries one then two characters between "<0x" and ">", so "<0xA>" and "<0x1A>"
                     // are both accepted.
@@ -134,7 +134,7 @@ internal class ThingyTable
                         string check = str.Substring(i, 3).ToUpper();
                         if (check == "<0X" && i + 3 + j < str.Length && str[i + 3 + j] == '>')
                         {
-                            cnt = 3 + j;
+                            cnt = 4 + j;
                             check = str.Substring(i + 3, j);
                             if (isHexString(check))
                                 res.Add(byte.Parse(check, NumberStyles.HexNumber));
@@ -179,9 +179,9 @@ internal class ThingyTable
         if (bytes.Length == 0) return str;
         for (int i = 0; i < bytes.Length; i++)
         {
-            // With addSpace, a space follows every groupSize bytes, the last group included; with
-            // groupSize 2, bytes 01 02 03 give "0102 03".
-            str += bytes[i].ToString("X2") + (addSpace ? ((i < bytes.Length) ? (((((i + 1) * 2) % (groupSize * 2)) == 0) ? " " : "") : "") : "");
+            // With addSpace, a space follows every groupSize bytes but the last byte; with
+            // groupSize 2, bytes 01 02 03 04 give "0102 0304".
+            str += bytes[i].ToString("X2") + (addSpace ? ((i < bytes.Length - 1) ? (((((i + 1) * 2) % (groupSize * 2)) == 0) ? " " : "") : "") : "");
         }
         return str;
     }
