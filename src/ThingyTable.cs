@@ -188,14 +188,12 @@ internal class ThingyTable
 
     public static bool isHexString(string str)
     {
-        bool ret = false;
         if (str.Length == 0) return false;
-        foreach (char c in str.ToCharArray())
+        foreach (char c in str)
         {
             // Only uppercase hex digits count; "1a" is rejected.
             if (!HexChars.Contains(c)) return false;
         }
-        ret = true;
-        return ret;
+        return true;
     }
 }
