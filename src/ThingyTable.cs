@@ -122,10 +122,10 @@ internal class ThingyTable
             }
             if (!found)
             {
-                if (str[i].ToString() == "\0") res.Add(0x00);
-                else if (str[i].ToString() == "\n") res.Add(0x0A);
-                else if (str[i].ToString() == "\r") res.Add(0x0D);
-                else if (str[i].ToString() == "<" && i + 5 <= str.Length)
+                if (str[i] == '\0') res.Add(0x00);
+                else if (str[i] == '\n') res.Add(0x0A);
+                else if (str[i] == '\r') res.Add(0x0D);
+                else if (str[i] == '<' && i + 5 <= str.Length)
                 {
                     // Tries one then two characters between "<0x" and ">", so "<0xA>" and "<0x1A>"
                     // are both accepted.
