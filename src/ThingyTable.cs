@@ -166,8 +166,7 @@ internal class ThingyTable
         {
             try
             {
-                byte pos = byte.Parse(str.Substring(i, 2), NumberStyles.HexNumber);
-                bytes.Add(pos);
+                bytes.Add(byte.Parse(str.Substring(i, 2), NumberStyles.HexNumber));
             } catch { }
         }
         return bytes.ToArray();
